@@ -158,14 +158,16 @@ static string BatchText(byte[] message)
     return Encoding.Unicode.GetString(message, headers, message.Length - headers);
 }
 
-// T-SQL that PostgreSQL reads otherwise: FOR XML PATH('') string concatenation and string-literal
-// column aliases.
+// T-SQL that PostgreSQL reads otherwise: FOR XML PATH('') string concatenation, and string-literal
+// column aliases ("x AS 'Name'", "t.x 'Name'"), leaving other string literals as they are.
 static string Rewrite(string sql)
 {
     sql = Regex.Replace(sql, @"\(\s*SELECT\s+(DISTINCT\s+)?([^()]+?)\s+FROM\s+([^()]+?)\s+FOR\s+XML\s+PATH\(''\)\s*\)",
         "(SELECT string_agg($1$2, '') FROM $3)", RegexOptions.IgnoreCase);
-    sql = Regex.Replace(sql, @"\bAS\s*'([^']*)'", "AS \"$1\"", RegexOptions.IgnoreCase);
-    return Regex.Replace(sql, @"(\w\.\w+)\s+'([^']*)'", "$1 AS \"$2\"");
+    return Regex.Replace(sql, @"'(?:[^']|'')*'|\bAS\s*'([^']*)'|(\w\.\w+)\s+'([^']*)'", m =>
+        m.Groups[1].Success ? $"AS \"{m.Groups[1].Value}\""
+        : m.Groups[2].Success ? $"{m.Groups[2].Value} AS \"{m.Groups[3].Value}\""
+        : m.Value, RegexOptions.IgnoreCase);
 }
 
 static byte[] RunBatch(NpgsqlConnection pg, string sql)
