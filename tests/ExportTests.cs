@@ -106,7 +106,8 @@ INSERT INTO dbo.TilhørerGruppe (KundeNr, KundeGruppeNr) VALUES (1, 1), (1, 2);"
         [Fact]
         public void GiftCardsAndCreditNotesSumTheirOwnType()
         {
-            var firstPayment = new DateTime(2024, 1, 5, 10, 30, 0);
+            var firstPayment = new DateTime(2024, 1, 5, 10, 30, 0).ToString();
+            var secondPayment = new DateTime(2024, 2, 1, 9, 0, 0).ToString();
             Sql(@"DELETE FROM dbo.InnbetalingDetaljer; DELETE FROM dbo.Innbetalinger;
 INSERT INTO dbo.Innbetalinger (FakturaNr, RegDato) VALUES (10, '2024-01-05 10:30:00'), (11, '2024-02-01 09:00:00');
 INSERT INTO dbo.InnbetalingDetaljer (FakturaNr, Nummer, Type, Beløp) VALUES
@@ -117,12 +118,12 @@ INSERT INTO dbo.InnbetalingDetaljer (FakturaNr, Nummer, Type, Beløp) VALUES
 
             var giftCards = ReadSheet("GiftCards_Data_");
             Assert.Equal(new[] { "Giftcard Number", "Issue Date", "Expire Date", "Actual Amount", "Remaining Amount" }, giftCards[0]);
-            Assert.Equal(new[] { "5002", new DateTime(2024, 2, 1, 9, 0, 0).ToString(), "", "", Math.Abs(-100.00m).ToString() }, giftCards[1]);
-            Assert.Equal(new[] { "5001", firstPayment.ToString(), "", "", Math.Abs(49.50m - 200.00m).ToString() }, giftCards[2]);
+            Assert.Equal(new[] { "5002", secondPayment, "", "", Math.Abs(-100.00m).ToString() }, giftCards[1]);
+            Assert.Equal(new[] { "5001", firstPayment, "", "", Math.Abs(49.50m - 200.00m).ToString() }, giftCards[2]);
             Assert.Equal(3, giftCards.Length);
             var creditNotes = ReadSheet("CreditNotes_Data_");
             Assert.Equal("CreditNote Number", creditNotes[0][0]);
-            Assert.Equal(new[] { "7001", new DateTime(2024, 2, 1, 9, 0, 0).ToString(), "", "", Math.Abs(-75.25m).ToString() }, creditNotes[1]);
+            Assert.Equal(new[] { "7001", secondPayment, "", "", Math.Abs(-75.25m).ToString() }, creditNotes[1]);
             Assert.Equal(2, creditNotes.Length);
         }
 
