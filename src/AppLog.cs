@@ -10,16 +10,11 @@ namespace ExportUtility
     /// </summary>
     public static class AppLog
     {
-        private static readonly object fileLock = new object();
-
         public static void Error(string formName, string methodName, string message, string details = "")
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AppLog", "Log_" + DateTime.Now.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ".txt");
             string line = $"{DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)} ERROR {formName}.{methodName}: {message} {details}".TrimEnd();
-            lock (fileLock)
-            {
-                File.AppendAllText(path, line + Environment.NewLine);
-            }
+            File.AppendAllText(path, line + Environment.NewLine);
         }
     }
 }
