@@ -47,8 +47,9 @@ void Serve(TcpClient client)
     var stream = client.GetStream();
     try
     {
-        while (ReadMessage(stream, out byte type) is byte[] message)
+        while (true)
         {
+            var message = ReadMessage(stream, out byte type);
             switch (type)
             {
                 case 0x12: Send(stream, PreloginResponse()); break;
@@ -61,7 +62,7 @@ void Serve(TcpClient client)
     }
     catch (Exception ex) when (ex is IOException or SocketException)
     {
-        // the client went away
+        // the client went away (EndOfStreamException included)
     }
 }
 
@@ -70,22 +71,15 @@ static byte[] ReadMessage(Stream stream, out byte type)
 {
     var message = new MemoryStream();
     var header = new byte[8];
-    type = 0;
     while (true)
     {
-        if (!ReadExactly(stream, header)) return null;
+        stream.ReadExactly(header);
         type = header[0];
         var body = new byte[((header[2] << 8) | header[3]) - 8];
-        if (!ReadExactly(stream, body)) return null;
+        stream.ReadExactly(body);
         message.Write(body);
         if ((header[1] & 0x01) != 0) return message.ToArray();
     }
-}
-
-static bool ReadExactly(Stream stream, byte[] buffer)
-{
-    try { stream.ReadExactly(buffer); return true; }
-    catch (EndOfStreamException) { return false; }
 }
 
 static void Send(Stream stream, byte[] payload)
