@@ -23,6 +23,7 @@ namespace ExportUtility
         private bool isExportCreditNotes = false;
         private bool isExportProducts = false;
         private bool isExportProductStock = false;
+        private bool isExportVariants = false;
         private DataTable dtCustomers = new DataTable();
         private DataTable dtGiftCards = new DataTable();
         private DataTable dtCreditNotes = new DataTable();
@@ -208,12 +209,13 @@ namespace ExportUtility
         }
 
         /// <summary>
-        /// The bar is reset after every run, whether DoWork finished normally or through its catch
-        /// block.
+        /// The bar is reset and Export enabled again after every run, whether DoWork finished
+        /// normally or through its catch block.
         /// </summary>
         private void Worker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             progressBar1.Value = 0;
+            btnExport.Enabled = true;
         }
 
         /// <summary>
@@ -247,8 +249,9 @@ namespace ExportUtility
                 isExportCreditNotes = cbCreditNotes.Checked;
                 isExportProducts = cbProducts.Checked;
                 isExportProductStock = cbProductStock.Checked;
+                isExportVariants = chkVariants.Checked;
                 // The worker starts only when at least one table is selected and the user answers
-                // Yes. No and Cancel both do nothing more.
+                // Yes. No and Cancel, like an empty selection, only hide the bar again.
                 if (isExportCustomers || isExportGiftCards || isExportCreditNotes || isExportProducts || isExportProductStock)
                 {
                     DialogResult dialogResult = MessageBox.Show("Do you want to export selected table(s)?", "Export Table(s) Confirmation", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
@@ -261,12 +264,18 @@ namespace ExportUtility
                         worker.ProgressChanged += Worker_ProgressChanged;
                         worker.WorkerReportsProgress = true;
                         worker.RunWorkerCompleted += Worker_RunWorkerCompleted;
+                        // Export stays disabled until the run completes, so a second click cannot
+                        // clear the tables and flags that the running worker uses.
+                        btnExport.Enabled = false;
                         // Run a background job.
                         worker.RunWorkerAsync();
                     }
+                    else
+                        progressBar1.Visible = false;
                 }
                 else
                 {
+                    progressBar1.Visible = false;
                     MessageBox.Show("Please select at least one table to export.", ApplicationVariables.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);                    
                 }
             }
@@ -660,7 +669,7 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                 strVarCount = @"
 SELECT COUNT(1) FROM varer;
 ";
-                if (chkVariants.Checked)
+                if (isExportVariants)
                 {
                     strFunction = @"
 CREATE FUNCTION [dbo].[splitstring] (@stringToSplit VARCHAR(MAX), @seprator CHAR(1) )
@@ -792,7 +801,7 @@ JOIN dbo.Varekategorier v2 ON v.VareKategoriNr = v2.VareKategoriNr --Categories
 LEFT JOIN dbo.Merker m ON v.MerkeID = m.ID --Brands
 JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriNr = v3.VareKategoriNr;";
                 }
-                if (chkVariants.Checked)
+                if (isExportVariants)
                 {
                     SqlConnection connObjSP = new SqlConnection(ApplicationVariables.ConnectionString);
                     SqlCommand connObjSPCmd = new SqlCommand(strVarCount, connObjSP);
@@ -889,10 +898,9 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     productSheetHeaders.CreateCell(13).SetCellValue("kjønn");
                     productSheetHeaders.CreateCell(14).SetCellValue("status");
 
-                    // chkVariants is read again here. It is expected to hold the same value as
-                    // when FetchProductsData ran, so the header count matches the number of
-                    // fetched columns.
-                    if (chkVariants.Checked)
+                    // isExportVariants was set when Export was clicked, as FetchProductsData read
+                    // it, so the header count matches the number of fetched columns.
+                    if (isExportVariants)
                     {
                         productSheetHeaders.CreateCell(15).SetCellValue("variant-hoved");
                         productSheetHeaders.CreateCell(16).SetCellValue("variant-1-navn");
@@ -905,7 +913,7 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     // The last header index depends on whether variants are on. The loop below
                     // styles every header cell up to that index, so it must match the cells
                     // created above.
-                    var index = chkVariants.Checked ? 21 : 14;
+                    var index = isExportVariants ? 21 : 14;
                     for (var i = 0; i <= index; i++)
                     {
                         productSheetHeaders.Cells[i].CellStyle = headerCellStyle;
@@ -926,7 +934,7 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     sheet1.SetColumnWidth(12, 3000);
                     sheet1.SetColumnWidth(13, 3000);
                     sheet1.SetColumnWidth(14, 3000);
-                    if (chkVariants.Checked)
+                    if (isExportVariants)
                     {
                         sheet1.SetColumnWidth(15, 3600);
                         sheet1.SetColumnWidth(16, 3600);
@@ -957,7 +965,7 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                         productSheetHeaders.CreateCell(14).SetCellValue(dtProducts.Rows[i][14].ToString());
                         // Columns 15 to 21 exist only when the variant query ran. Reading them
                         // without variants would throw, because the index would be out of range.
-                        if (chkVariants.Checked)
+                        if (isExportVariants)
                         {
                             productSheetHeaders.CreateCell(15).SetCellValue(dtProducts.Rows[i][15].ToString());
                             productSheetHeaders.CreateCell(16).SetCellValue(dtProducts.Rows[i][16].ToString());

@@ -40,8 +40,9 @@ namespace ExportUtility.Tests
         private bool Export(string method) =>
             (bool)typeof(Form1).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
 
-        private CheckBox Box(string name) =>
-            (CheckBox)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        private static FieldInfo FormField(string name) => typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+
+        private CheckBox Box(string name) => (CheckBox)FormField(name).GetValue(form);
 
         private static void Sql(string sql)
         {
@@ -82,6 +83,45 @@ namespace ExportUtility.Tests
             Box("chkVariants").Checked = true;
             Box("cbProducts").Checked = false;
             Assert.False(Box("chkVariants").Checked);
+        }
+
+        [Fact]
+        public void ExportAsksOnceRunsWhatWasTickedAtTheClickAndShowsTheBarOnlyWhileRunning()
+        {
+            SeedProducts();
+            var button = (Button)FormField("btnExport").GetValue(form);
+            var bar = (ProgressBar)FormField("progressBar1").GetValue(form);
+            var answer = DialogResult.No;
+            var questions = 0;
+            using (var timer = new Timer { Interval = 50, Enabled = true })
+            {
+                // Answers each message box: the confirmation with `answer`, the others with OK.
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                    {
+                        var question = box.Text == "Export Table(s) Confirmation";
+                        questions += question ? 1 : 0;
+                        box.DialogResult = question ? answer : DialogResult.OK;
+                    }
+                };
+                button.PerformClick();
+                Assert.False(bar.Visible);
+                Box("cbProducts").Checked = true;
+                button.PerformClick();
+                Assert.False(bar.Visible);
+
+                answer = DialogResult.Yes;
+                button.PerformClick();
+                Box("chkVariants").Checked = true;
+                button.PerformClick();
+                for (var until = DateTime.Now.AddSeconds(30); (Box("cbProducts").Checked || !button.Enabled) && DateTime.Now < until;)
+                    Application.DoEvents();
+            }
+
+            Assert.Equal(2, questions);
+            Assert.Equal(15, ReadSheet("Products_Data_")[0].Length);
+            Assert.False(bar.Visible);
         }
 
         [Fact]
@@ -150,8 +190,7 @@ INSERT INTO dbo.InnbetalingDetaljer (FakturaNr, Nummer, Type, Beløp) VALUES
         public void ProductsWithVariantsFailAndAreLoggedWhereTheServerRejectsTheBatch()
         {
             SeedProducts();
-            Box("cbProducts").Checked = true;
-            Box("chkVariants").Checked = true;
+            FormField("isExportVariants").SetValue(form, true);
 
             Assert.False(Export("ExportProductsExcel"));
 
