@@ -341,16 +341,18 @@ namespace ExportUtility
                 string strQ = @"SELECT k.Navn AS 'Name', k.Adresse AS 'Address', '' AS 'Location', 'Norway' AS 'Country', k.PostNr AS 'Zip', k.TlfNr 'PhoneNumber', k.EPost AS'EmailAddress', k2.Navn AS 'CustomerGroup' FROM dbo.Kunder k
 LEFT JOIN dbo.TilhørerGruppe tg ON k.KundeNr = tg.KundeNr
 LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
-                SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString);
-                SqlCommand myCommand = new SqlCommand(strQ, connObj);
-                connObj.Open();
-                SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
-                // Fill adds rows to a table that is reused across runs. ClearDatatables removes
-                // only rows, so columns from an earlier fill remain. Extra columns are simply not
-                // written, because the export reads fixed indexes.
-                dataAdapter.Fill(dtCustomers);
-                connObj.Close();
-                dataAdapter.Dispose();
+                using (SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString))
+                {
+                    SqlCommand myCommand = new SqlCommand(strQ, connObj);
+                    connObj.Open();
+                    SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
+                    // Fill adds rows to a table that is reused across runs. ClearDatatables removes
+                    // only rows, so columns from an earlier fill remain. Extra columns are simply not
+                    // written, because the export reads fixed indexes.
+                    dataAdapter.Fill(dtCustomers);
+                    connObj.Close();
+                    dataAdapter.Dispose();
+                }
                 return true;
             }
             catch (Exception ex)
@@ -463,13 +465,15 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
 	LEFT JOIN dbo.Innbetalinger i ON id.FakturaNr = i.FakturaNr
   WHERE id.Nummer IS NOT NULL AND 
   id.Type = 101 GROUP BY id.Nummer ORDER BY id.Nummer DESC;";
-                SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString);
-                SqlCommand myCommand = new SqlCommand(strQ, connObj);
-                connObj.Open();
-                SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
-                dataAdapter.Fill(dtGiftCards);
-                connObj.Close();
-                dataAdapter.Dispose();
+                using (SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString))
+                {
+                    SqlCommand myCommand = new SqlCommand(strQ, connObj);
+                    connObj.Open();
+                    SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
+                    dataAdapter.Fill(dtGiftCards);
+                    connObj.Close();
+                    dataAdapter.Dispose();
+                }
                 return true;
             }
             catch (Exception ex)
@@ -563,13 +567,15 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
 	LEFT JOIN dbo.Innbetalinger i ON id.FakturaNr = i.FakturaNr
   WHERE id.Nummer IS NOT NULL AND 
   id.Type = 102 GROUP BY id.Nummer ORDER BY id.Nummer DESC;";
-                SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString);
-                SqlCommand myCommand = new SqlCommand(strQ, connObj);
-                connObj.Open();
-                SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
-                dataAdapter.Fill(dtCreditNotes);
-                connObj.Close();
-                dataAdapter.Dispose();
+                using (SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString))
+                {
+                    SqlCommand myCommand = new SqlCommand(strQ, connObj);
+                    connObj.Open();
+                    SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
+                    dataAdapter.Fill(dtCreditNotes);
+                    connObj.Close();
+                    dataAdapter.Dispose();
+                }
                 return true;
             }
             catch (Exception ex)
@@ -803,42 +809,46 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                 }
                 if (isExportVariants)
                 {
-                    SqlConnection connObjSP = new SqlConnection(ApplicationVariables.ConnectionString);
-                    SqlCommand connObjSPCmd = new SqlCommand(strVarCount, connObjSP);
-                    connObjSP.Open();
-                    // COUNT(1) comes back as a SQL int, so the unboxing cast to int matches. The
-                    // count is taken on the same open connection before the function is created,
-                    // so it reflects the table even if the later steps fail.
-                    totalProductsCount = (int)connObjSPCmd.ExecuteScalar();
-                    // The order matters. Drop any leftover splitstring, create it fresh, run the
-                    // product query that calls it, then drop it again. CREATE FUNCTION has to be
-                    // the only statement in its batch, which is why each step goes out as its own
-                    // command text on the same SqlCommand. If the query throws, the closing drop
-                    // is skipped and the function stays in the database. The drop at the start of
-                    // the next run removes it before it is created again.
-                    connObjSPCmd.CommandText = strSP;
-                    connObjSPCmd.ExecuteNonQuery();
-                    connObjSPCmd.CommandText = strFunction;
-                    connObjSPCmd.ExecuteNonQuery();
-                    connObjSPCmd.CommandText = strQ;
-                    var dataAdapter = new SqlDataAdapter(connObjSPCmd);
-                    dataAdapter.Fill(dtProducts);
-                    connObjSPCmd.CommandText = strSP;
-                    connObjSPCmd.ExecuteNonQuery();
-                    connObjSP.Close();
-                    dataAdapter.Dispose();
+                    using (SqlConnection connObjSP = new SqlConnection(ApplicationVariables.ConnectionString))
+                    {
+                        SqlCommand connObjSPCmd = new SqlCommand(strVarCount, connObjSP);
+                        connObjSP.Open();
+                        // COUNT(1) comes back as a SQL int, so the unboxing cast to int matches. The
+                        // count is taken on the same open connection before the function is created,
+                        // so it reflects the table even if the later steps fail.
+                        totalProductsCount = (int)connObjSPCmd.ExecuteScalar();
+                        // The order matters. Drop any leftover splitstring, create it fresh, run the
+                        // product query that calls it, then drop it again. CREATE FUNCTION has to be
+                        // the only statement in its batch, which is why each step goes out as its own
+                        // command text on the same SqlCommand. If the query throws, the closing drop
+                        // is skipped and the function stays in the database. The drop at the start of
+                        // the next run removes it before it is created again.
+                        connObjSPCmd.CommandText = strSP;
+                        connObjSPCmd.ExecuteNonQuery();
+                        connObjSPCmd.CommandText = strFunction;
+                        connObjSPCmd.ExecuteNonQuery();
+                        connObjSPCmd.CommandText = strQ;
+                        var dataAdapter = new SqlDataAdapter(connObjSPCmd);
+                        dataAdapter.Fill(dtProducts);
+                        connObjSPCmd.CommandText = strSP;
+                        connObjSPCmd.ExecuteNonQuery();
+                        connObjSP.Close();
+                        dataAdapter.Dispose();
+                    }
                 }
                 else
                 {
-                    SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString);
-                    SqlCommand myCommand = new SqlCommand(strVarCount, connObj);
-                    connObj.Open();
-                    totalProductsCount = (int)myCommand.ExecuteScalar();
-                    myCommand.CommandText = strQ;
-                    var dataAdapter = new SqlDataAdapter(myCommand);
-                    dataAdapter.Fill(dtProducts);
-                    connObj.Close();
-                    dataAdapter.Dispose();
+                    using (SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString))
+                    {
+                        SqlCommand myCommand = new SqlCommand(strVarCount, connObj);
+                        connObj.Open();
+                        totalProductsCount = (int)myCommand.ExecuteScalar();
+                        myCommand.CommandText = strQ;
+                        var dataAdapter = new SqlDataAdapter(myCommand);
+                        dataAdapter.Fill(dtProducts);
+                        connObj.Close();
+                        dataAdapter.Dispose();
+                    }
                 }
                 return true;
             }
@@ -1000,13 +1010,15 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                 // Only product code and quantity are read. Their column order is the order of
                 // values on each CSV line.
                 string strQ = @"SELECT ls.Varekode, ls.AntPåLager FROM dbo.LagerStatus ls;";
-                SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString);
-                SqlCommand myCommand = new SqlCommand(strQ, connObj);
-                connObj.Open();
-                SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
-                dataAdapter.Fill(dtProductStock);
-                connObj.Close();
-                dataAdapter.Dispose();
+                using (SqlConnection connObj = new SqlConnection(ApplicationVariables.ConnectionString))
+                {
+                    SqlCommand myCommand = new SqlCommand(strQ, connObj);
+                    connObj.Open();
+                    SqlDataAdapter dataAdapter = new SqlDataAdapter(myCommand);
+                    dataAdapter.Fill(dtProductStock);
+                    connObj.Close();
+                    dataAdapter.Dispose();
+                }
                 return true;
             }
             catch (Exception ex)

@@ -190,12 +190,16 @@ INSERT INTO dbo.InnbetalingDetaljer (FakturaNr, Nummer, Type, Beløp) VALUES
         public void ProductsWithVariantsFailAndAreLoggedWhereTheServerRejectsTheBatch()
         {
             SeedProducts();
+            typeof(ApplicationVariables).GetProperty("ConnectionString").SetValue(null, ApplicationVariables.ConnectionString + ";Max Pool Size=1;Connect Timeout=3");
             FormField("isExportVariants").SetValue(form, true);
 
             Assert.False(Export("ExportProductsExcel"));
 
             Assert.Empty(Directory.GetFiles(ExportFolder));
             Assert.Contains("FetchProductsData", LogText());
+            // The failed fetch gave its connection back, so the pool's only one serves the next.
+            FormField("isExportVariants").SetValue(form, false);
+            Assert.True(Export("ExportProductsExcel"));
         }
 
         [Fact]
