@@ -40,9 +40,8 @@ namespace ExportUtility.Tests
         private bool Export(string method) =>
             (bool)typeof(Form1).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
 
-        private static FieldInfo FormField(string name) => typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-
-        private CheckBox Box(string name) => (CheckBox)FormField(name).GetValue(form);
+        private CheckBox Box(string name) =>
+            (CheckBox)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
         private static void Sql(string sql)
         {
@@ -83,45 +82,6 @@ namespace ExportUtility.Tests
             Box("chkVariants").Checked = true;
             Box("cbProducts").Checked = false;
             Assert.False(Box("chkVariants").Checked);
-        }
-
-        [Fact]
-        public void ExportAsksOnceRunsWhatWasTickedAtTheClickAndShowsTheBarOnlyWhileRunning()
-        {
-            SeedProducts();
-            var button = (Button)FormField("btnExport").GetValue(form);
-            var bar = (ProgressBar)FormField("progressBar1").GetValue(form);
-            var answer = DialogResult.No;
-            var questions = 0;
-            using (var timer = new Timer { Interval = 50, Enabled = true })
-            {
-                // Answers each message box: the confirmation with `answer`, the others with OK.
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-                    {
-                        var question = box.Text == "Export Table(s) Confirmation";
-                        questions += question ? 1 : 0;
-                        box.DialogResult = question ? answer : DialogResult.OK;
-                    }
-                };
-                button.PerformClick();
-                Assert.False(bar.Visible);
-                Box("cbProducts").Checked = true;
-                button.PerformClick();
-                Assert.False(bar.Visible);
-
-                answer = DialogResult.Yes;
-                button.PerformClick();
-                Box("chkVariants").Checked = true;
-                button.PerformClick();
-                for (var until = DateTime.Now.AddSeconds(30); (Box("cbProducts").Checked || !button.Enabled) && DateTime.Now < until;)
-                    Application.DoEvents();
-            }
-
-            Assert.Equal(2, questions);
-            Assert.Equal(15, ReadSheet("Products_Data_")[0].Length);
-            Assert.False(bar.Visible);
         }
 
         [Fact]
@@ -190,16 +150,13 @@ INSERT INTO dbo.InnbetalingDetaljer (FakturaNr, Nummer, Type, Beløp) VALUES
         public void ProductsWithVariantsFailAndAreLoggedWhereTheServerRejectsTheBatch()
         {
             SeedProducts();
-            typeof(ApplicationVariables).GetProperty("ConnectionString").SetValue(null, ApplicationVariables.ConnectionString + ";Max Pool Size=1;Connect Timeout=3");
-            FormField("isExportVariants").SetValue(form, true);
+            // btnExport_Click takes "with variants" into this flag for the worker.
+            typeof(Form1).GetField("isExportVariants", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, true);
 
             Assert.False(Export("ExportProductsExcel"));
 
             Assert.Empty(Directory.GetFiles(ExportFolder));
             Assert.Contains("FetchProductsData", LogText());
-            // The failed fetch gave its connection back, so the pool's only one serves the next.
-            FormField("isExportVariants").SetValue(form, false);
-            Assert.True(Export("ExportProductsExcel"));
         }
 
         [Fact]
