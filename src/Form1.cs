@@ -396,18 +396,18 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     cellStyle.FillPattern = FillPattern.SolidForeground;
                     ISheet sheet1 = workbook.CreateSheet("Sheet1");
                     int rowInx = 0;
-                    IRow productSheetHeaders = sheet1.CreateRow(rowInx);
-                    productSheetHeaders.CreateCell(0).SetCellValue("Name");
-                    productSheetHeaders.CreateCell(1).SetCellValue("Address");
-                    productSheetHeaders.CreateCell(2).SetCellValue("Location");
-                    productSheetHeaders.CreateCell(3).SetCellValue("Country");
-                    productSheetHeaders.CreateCell(4).SetCellValue("Zip");
-                    productSheetHeaders.CreateCell(5).SetCellValue("PhoneNumber");
-                    productSheetHeaders.CreateCell(6).SetCellValue("EmailAddress");
-                    productSheetHeaders.CreateCell(7).SetCellValue("CustomerGroup");
+                    IRow sheetRow = sheet1.CreateRow(rowInx);
+                    sheetRow.CreateCell(0).SetCellValue("Name");
+                    sheetRow.CreateCell(1).SetCellValue("Address");
+                    sheetRow.CreateCell(2).SetCellValue("Location");
+                    sheetRow.CreateCell(3).SetCellValue("Country");
+                    sheetRow.CreateCell(4).SetCellValue("Zip");
+                    sheetRow.CreateCell(5).SetCellValue("PhoneNumber");
+                    sheetRow.CreateCell(6).SetCellValue("EmailAddress");
+                    sheetRow.CreateCell(7).SetCellValue("CustomerGroup");
                     for (var i = 0; i <= 7; i++)
                     {
-                        productSheetHeaders.Cells[i].CellStyle = headerCellStyle;
+                        sheetRow.Cells[i].CellStyle = headerCellStyle;
                     }
                     sheet1.SetColumnWidth(0, 6000);
                     sheet1.SetColumnWidth(1, 6000);
@@ -420,15 +420,15 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     rowInx = 1;
                     for (int i = 0; i < dtCustomers.Rows.Count; i++)
                     {
-                        productSheetHeaders = sheet1.CreateRow(rowInx);
-                        productSheetHeaders.CreateCell(0).SetCellValue(dtCustomers.Rows[i][0].ToString());
-                        productSheetHeaders.CreateCell(1).SetCellValue(dtCustomers.Rows[i][1].ToString());
-                        productSheetHeaders.CreateCell(2).SetCellValue(dtCustomers.Rows[i][2].ToString());
-                        productSheetHeaders.CreateCell(3).SetCellValue(dtCustomers.Rows[i][3].ToString());
-                        productSheetHeaders.CreateCell(4).SetCellValue(dtCustomers.Rows[i][4].ToString());
-                        productSheetHeaders.CreateCell(5).SetCellValue(dtCustomers.Rows[i][5].ToString());
-                        productSheetHeaders.CreateCell(6).SetCellValue(dtCustomers.Rows[i][6].ToString());
-                        productSheetHeaders.CreateCell(7).SetCellValue(dtCustomers.Rows[i][7].ToString());
+                        sheetRow = sheet1.CreateRow(rowInx);
+                        sheetRow.CreateCell(0).SetCellValue(dtCustomers.Rows[i][0].ToString());
+                        sheetRow.CreateCell(1).SetCellValue(dtCustomers.Rows[i][1].ToString());
+                        sheetRow.CreateCell(2).SetCellValue(dtCustomers.Rows[i][2].ToString());
+                        sheetRow.CreateCell(3).SetCellValue(dtCustomers.Rows[i][3].ToString());
+                        sheetRow.CreateCell(4).SetCellValue(dtCustomers.Rows[i][4].ToString());
+                        sheetRow.CreateCell(5).SetCellValue(dtCustomers.Rows[i][5].ToString());
+                        sheetRow.CreateCell(6).SetCellValue(dtCustomers.Rows[i][6].ToString());
+                        sheetRow.CreateCell(7).SetCellValue(dtCustomers.Rows[i][7].ToString());
                         rowInx++;
                     }
                     #endregion
@@ -515,15 +515,15 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     cellStyle.FillPattern = FillPattern.SolidForeground;
                     ISheet sheet1 = workbook.CreateSheet("Sheet1");
                     int rowInx = 0;
-                    IRow productSheetHeaders = sheet1.CreateRow(rowInx);
-                    productSheetHeaders.CreateCell(0).SetCellValue("Giftcard Number");
-                    productSheetHeaders.CreateCell(1).SetCellValue("Issue Date");
-                    productSheetHeaders.CreateCell(2).SetCellValue("Expire Date");
-                    productSheetHeaders.CreateCell(3).SetCellValue("Actual Amount");
-                    productSheetHeaders.CreateCell(4).SetCellValue("Remaining Amount");
+                    IRow sheetRow = sheet1.CreateRow(rowInx);
+                    sheetRow.CreateCell(0).SetCellValue("Giftcard Number");
+                    sheetRow.CreateCell(1).SetCellValue("Issue Date");
+                    sheetRow.CreateCell(2).SetCellValue("Expire Date");
+                    sheetRow.CreateCell(3).SetCellValue("Actual Amount");
+                    sheetRow.CreateCell(4).SetCellValue("Remaining Amount");
                     for (var i = 0; i <= 4; i++)
                     {
-                        productSheetHeaders.Cells[i].CellStyle = headerCellStyle;
+                        sheetRow.Cells[i].CellStyle = headerCellStyle;
                     }
                     sheet1.SetColumnWidth(0, 6000);
                     sheet1.SetColumnWidth(1, 6000);
@@ -533,12 +533,12 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     rowInx = 1;
                     for (int i = 0; i < dtGiftCards.Rows.Count; i++)
                     {
-                        productSheetHeaders = sheet1.CreateRow(rowInx);
-                        productSheetHeaders.CreateCell(0).SetCellValue(dtGiftCards.Rows[i][0].ToString());
-                        productSheetHeaders.CreateCell(1).SetCellValue(dtGiftCards.Rows[i][1].ToString());
-                        productSheetHeaders.CreateCell(2).SetCellValue(dtGiftCards.Rows[i][2].ToString());
-                        productSheetHeaders.CreateCell(3).SetCellValue(dtGiftCards.Rows[i][3].ToString());
-                        productSheetHeaders.CreateCell(4).SetCellValue(dtGiftCards.Rows[i][4].ToString());
+                        sheetRow = sheet1.CreateRow(rowInx);
+                        sheetRow.CreateCell(0).SetCellValue(dtGiftCards.Rows[i][0].ToString());
+                        sheetRow.CreateCell(1).SetCellValue(dtGiftCards.Rows[i][1].ToString());
+                        sheetRow.CreateCell(2).SetCellValue(dtGiftCards.Rows[i][2].ToString());
+                        sheetRow.CreateCell(3).SetCellValue(dtGiftCards.Rows[i][3].ToString());
+                        sheetRow.CreateCell(4).SetCellValue(dtGiftCards.Rows[i][4].ToString());
                         rowInx++;
                     }
                     #endregion
@@ -617,15 +617,15 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     cellStyle.FillPattern = FillPattern.SolidForeground;
                     ISheet sheet1 = workbook.CreateSheet("Sheet1");
                     int rowInx = 0;
-                    IRow productSheetHeaders = sheet1.CreateRow(rowInx);
-                    productSheetHeaders.CreateCell(0).SetCellValue("CreditNote Number");
-                    productSheetHeaders.CreateCell(1).SetCellValue("Issue Date");
-                    productSheetHeaders.CreateCell(2).SetCellValue("Expire Date");
-                    productSheetHeaders.CreateCell(3).SetCellValue("Actual Amount");
-                    productSheetHeaders.CreateCell(4).SetCellValue("Remaining Amount");
+                    IRow sheetRow = sheet1.CreateRow(rowInx);
+                    sheetRow.CreateCell(0).SetCellValue("CreditNote Number");
+                    sheetRow.CreateCell(1).SetCellValue("Issue Date");
+                    sheetRow.CreateCell(2).SetCellValue("Expire Date");
+                    sheetRow.CreateCell(3).SetCellValue("Actual Amount");
+                    sheetRow.CreateCell(4).SetCellValue("Remaining Amount");
                     for (var i = 0; i <= 4; i++)
                     {
-                        productSheetHeaders.Cells[i].CellStyle = headerCellStyle;
+                        sheetRow.Cells[i].CellStyle = headerCellStyle;
                     }
                     sheet1.SetColumnWidth(0, 6000);
                     sheet1.SetColumnWidth(1, 6000);
@@ -635,12 +635,12 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     rowInx = 1;
                     for (int i = 0; i < dtCreditNotes.Rows.Count; i++)
                     {
-                        productSheetHeaders = sheet1.CreateRow(rowInx);
-                        productSheetHeaders.CreateCell(0).SetCellValue(dtCreditNotes.Rows[i][0].ToString());
-                        productSheetHeaders.CreateCell(1).SetCellValue(dtCreditNotes.Rows[i][1].ToString());
-                        productSheetHeaders.CreateCell(2).SetCellValue(dtCreditNotes.Rows[i][2].ToString());
-                        productSheetHeaders.CreateCell(3).SetCellValue(dtCreditNotes.Rows[i][3].ToString());
-                        productSheetHeaders.CreateCell(4).SetCellValue(dtCreditNotes.Rows[i][4].ToString());
+                        sheetRow = sheet1.CreateRow(rowInx);
+                        sheetRow.CreateCell(0).SetCellValue(dtCreditNotes.Rows[i][0].ToString());
+                        sheetRow.CreateCell(1).SetCellValue(dtCreditNotes.Rows[i][1].ToString());
+                        sheetRow.CreateCell(2).SetCellValue(dtCreditNotes.Rows[i][2].ToString());
+                        sheetRow.CreateCell(3).SetCellValue(dtCreditNotes.Rows[i][3].ToString());
+                        sheetRow.CreateCell(4).SetCellValue(dtCreditNotes.Rows[i][4].ToString());
                         rowInx++;
                     }
                     #endregion
@@ -891,34 +891,34 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     cellStyle.FillPattern = FillPattern.SolidForeground;
                     ISheet sheet1 = workbook.CreateSheet("Sheet1");
                     int rowInx = 0;
-                    IRow productSheetHeaders = sheet1.CreateRow(rowInx);
-                    productSheetHeaders.CreateCell(0).SetCellValue("varenummer");
-                    productSheetHeaders.CreateCell(1).SetCellValue("navn");
-                    productSheetHeaders.CreateCell(2).SetCellValue("strekkode");
-                    productSheetHeaders.CreateCell(3).SetCellValue("underkategori");
-                    productSheetHeaders.CreateCell(4).SetCellValue("hovedkategori");
-                    productSheetHeaders.CreateCell(5).SetCellValue("beskrivelse");
-                    productSheetHeaders.CreateCell(6).SetCellValue("produsent");
-                    productSheetHeaders.CreateCell(7).SetCellValue("leverandør");
-                    productSheetHeaders.CreateCell(8).SetCellValue("mvasats");
-                    productSheetHeaders.CreateCell(9).SetCellValue("kostpris");
-                    productSheetHeaders.CreateCell(10).SetCellValue("priseksmva");
-                    productSheetHeaders.CreateCell(11).SetCellValue("lagerstyring");
-                    productSheetHeaders.CreateCell(12).SetCellValue("vekt-egen");
-                    productSheetHeaders.CreateCell(13).SetCellValue("kjønn");
-                    productSheetHeaders.CreateCell(14).SetCellValue("status");
+                    IRow sheetRow = sheet1.CreateRow(rowInx);
+                    sheetRow.CreateCell(0).SetCellValue("varenummer");
+                    sheetRow.CreateCell(1).SetCellValue("navn");
+                    sheetRow.CreateCell(2).SetCellValue("strekkode");
+                    sheetRow.CreateCell(3).SetCellValue("underkategori");
+                    sheetRow.CreateCell(4).SetCellValue("hovedkategori");
+                    sheetRow.CreateCell(5).SetCellValue("beskrivelse");
+                    sheetRow.CreateCell(6).SetCellValue("produsent");
+                    sheetRow.CreateCell(7).SetCellValue("leverandør");
+                    sheetRow.CreateCell(8).SetCellValue("mvasats");
+                    sheetRow.CreateCell(9).SetCellValue("kostpris");
+                    sheetRow.CreateCell(10).SetCellValue("priseksmva");
+                    sheetRow.CreateCell(11).SetCellValue("lagerstyring");
+                    sheetRow.CreateCell(12).SetCellValue("vekt-egen");
+                    sheetRow.CreateCell(13).SetCellValue("kjønn");
+                    sheetRow.CreateCell(14).SetCellValue("status");
 
                     // isExportVariants was set when Export was clicked, as FetchProductsData read
                     // it, so the header count matches the number of fetched columns.
                     if (isExportVariants)
                     {
-                        productSheetHeaders.CreateCell(15).SetCellValue("variant-hoved");
-                        productSheetHeaders.CreateCell(16).SetCellValue("variant-1-navn");
-                        productSheetHeaders.CreateCell(17).SetCellValue("variant-1-beskrivelse");
-                        productSheetHeaders.CreateCell(18).SetCellValue("variant-2-navn");
-                        productSheetHeaders.CreateCell(19).SetCellValue("variant-2-beskrivelse");
-                        productSheetHeaders.CreateCell(20).SetCellValue("variant-3-navn");
-                        productSheetHeaders.CreateCell(21).SetCellValue("variant-3-beskrivelse");
+                        sheetRow.CreateCell(15).SetCellValue("variant-hoved");
+                        sheetRow.CreateCell(16).SetCellValue("variant-1-navn");
+                        sheetRow.CreateCell(17).SetCellValue("variant-1-beskrivelse");
+                        sheetRow.CreateCell(18).SetCellValue("variant-2-navn");
+                        sheetRow.CreateCell(19).SetCellValue("variant-2-beskrivelse");
+                        sheetRow.CreateCell(20).SetCellValue("variant-3-navn");
+                        sheetRow.CreateCell(21).SetCellValue("variant-3-beskrivelse");
                     }
                     // The last header index depends on whether variants are on. The loop below
                     // styles every header cell up to that index, so it must match the cells
@@ -926,7 +926,7 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     var index = isExportVariants ? 21 : 14;
                     for (var i = 0; i <= index; i++)
                     {
-                        productSheetHeaders.Cells[i].CellStyle = headerCellStyle;
+                        sheetRow.Cells[i].CellStyle = headerCellStyle;
                     }
                     sheet1.SetColumnWidth(0, 6000);
                     sheet1.SetColumnWidth(1, 6000);
@@ -957,33 +957,33 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     rowInx = 1;
                     for (int i = 0; i < dtProducts.Rows.Count; i++)
                     {
-                        productSheetHeaders = sheet1.CreateRow(rowInx);
-                        productSheetHeaders.CreateCell(0).SetCellValue(dtProducts.Rows[i][0].ToString());
-                        productSheetHeaders.CreateCell(1).SetCellValue(dtProducts.Rows[i][1].ToString());
-                        productSheetHeaders.CreateCell(2).SetCellValue(dtProducts.Rows[i][2].ToString());
-                        productSheetHeaders.CreateCell(3).SetCellValue(dtProducts.Rows[i][3].ToString());
-                        productSheetHeaders.CreateCell(4).SetCellValue(dtProducts.Rows[i][4].ToString());
-                        productSheetHeaders.CreateCell(5).SetCellValue(dtProducts.Rows[i][5].ToString());
-                        productSheetHeaders.CreateCell(6).SetCellValue(dtProducts.Rows[i][6].ToString());
-                        productSheetHeaders.CreateCell(7).SetCellValue(dtProducts.Rows[i][7].ToString());
-                        productSheetHeaders.CreateCell(8).SetCellValue(dtProducts.Rows[i][8].ToString());
-                        productSheetHeaders.CreateCell(9).SetCellValue(dtProducts.Rows[i][9].ToString());
-                        productSheetHeaders.CreateCell(10).SetCellValue(dtProducts.Rows[i][10].ToString());
-                        productSheetHeaders.CreateCell(11).SetCellValue(dtProducts.Rows[i][11].ToString());
-                        productSheetHeaders.CreateCell(12).SetCellValue(dtProducts.Rows[i][12].ToString());
-                        productSheetHeaders.CreateCell(13).SetCellValue(dtProducts.Rows[i][13].ToString());
-                        productSheetHeaders.CreateCell(14).SetCellValue(dtProducts.Rows[i][14].ToString());
+                        sheetRow = sheet1.CreateRow(rowInx);
+                        sheetRow.CreateCell(0).SetCellValue(dtProducts.Rows[i][0].ToString());
+                        sheetRow.CreateCell(1).SetCellValue(dtProducts.Rows[i][1].ToString());
+                        sheetRow.CreateCell(2).SetCellValue(dtProducts.Rows[i][2].ToString());
+                        sheetRow.CreateCell(3).SetCellValue(dtProducts.Rows[i][3].ToString());
+                        sheetRow.CreateCell(4).SetCellValue(dtProducts.Rows[i][4].ToString());
+                        sheetRow.CreateCell(5).SetCellValue(dtProducts.Rows[i][5].ToString());
+                        sheetRow.CreateCell(6).SetCellValue(dtProducts.Rows[i][6].ToString());
+                        sheetRow.CreateCell(7).SetCellValue(dtProducts.Rows[i][7].ToString());
+                        sheetRow.CreateCell(8).SetCellValue(dtProducts.Rows[i][8].ToString());
+                        sheetRow.CreateCell(9).SetCellValue(dtProducts.Rows[i][9].ToString());
+                        sheetRow.CreateCell(10).SetCellValue(dtProducts.Rows[i][10].ToString());
+                        sheetRow.CreateCell(11).SetCellValue(dtProducts.Rows[i][11].ToString());
+                        sheetRow.CreateCell(12).SetCellValue(dtProducts.Rows[i][12].ToString());
+                        sheetRow.CreateCell(13).SetCellValue(dtProducts.Rows[i][13].ToString());
+                        sheetRow.CreateCell(14).SetCellValue(dtProducts.Rows[i][14].ToString());
                         // Columns 15 to 21 exist only when the variant query ran. Reading them
                         // without variants would throw, because the index would be out of range.
                         if (isExportVariants)
                         {
-                            productSheetHeaders.CreateCell(15).SetCellValue(dtProducts.Rows[i][15].ToString());
-                            productSheetHeaders.CreateCell(16).SetCellValue(dtProducts.Rows[i][16].ToString());
-                            productSheetHeaders.CreateCell(17).SetCellValue(dtProducts.Rows[i][17].ToString());
-                            productSheetHeaders.CreateCell(18).SetCellValue(dtProducts.Rows[i][18].ToString());
-                            productSheetHeaders.CreateCell(19).SetCellValue(dtProducts.Rows[i][19].ToString());
-                            productSheetHeaders.CreateCell(20).SetCellValue(dtProducts.Rows[i][20].ToString());
-                            productSheetHeaders.CreateCell(21).SetCellValue(dtProducts.Rows[i][21].ToString());
+                            sheetRow.CreateCell(15).SetCellValue(dtProducts.Rows[i][15].ToString());
+                            sheetRow.CreateCell(16).SetCellValue(dtProducts.Rows[i][16].ToString());
+                            sheetRow.CreateCell(17).SetCellValue(dtProducts.Rows[i][17].ToString());
+                            sheetRow.CreateCell(18).SetCellValue(dtProducts.Rows[i][18].ToString());
+                            sheetRow.CreateCell(19).SetCellValue(dtProducts.Rows[i][19].ToString());
+                            sheetRow.CreateCell(20).SetCellValue(dtProducts.Rows[i][20].ToString());
+                            sheetRow.CreateCell(21).SetCellValue(dtProducts.Rows[i][21].ToString());
                         }
                         rowInx++;
                     }
