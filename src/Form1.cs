@@ -372,7 +372,6 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                 // reported as a success.
                 if (dtCustomers != null && dtCustomers.Rows.Count > 0)
                 {
-                    MemoryStream ms = new MemoryStream();
                     #region Excel Binding
                     HSSFWorkbook workbook = new HSSFWorkbook();
                     DocumentSummaryInformation dsi = PropertySetFactory.CreateDocumentSummaryInformation();
@@ -491,7 +490,6 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     return false;
                 if (dtGiftCards != null && dtGiftCards.Rows.Count > 0)
                 {
-                    MemoryStream ms = new MemoryStream();
                     #region Excel Binding
                     HSSFWorkbook workbook = new HSSFWorkbook();
                     DocumentSummaryInformation dsi = PropertySetFactory.CreateDocumentSummaryInformation();
@@ -593,7 +591,6 @@ LEFT JOIN dbo.Kundegrupper k2 ON tg.KundeGruppeNr = k2.Nr;";
                     return false;
                 if (dtCreditNotes != null && dtCreditNotes.Rows.Count > 0)
                 {
-                    MemoryStream ms = new MemoryStream();
                     #region Excel Binding
                     HSSFWorkbook workbook = new HSSFWorkbook();
                     DocumentSummaryInformation dsi = PropertySetFactory.CreateDocumentSummaryInformation();
@@ -867,7 +864,6 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     return false;
                 if (dtProducts != null && dtProducts.Rows.Count > 0)
                 {
-                    MemoryStream ms = new MemoryStream();
                     #region Excel Binding
                     HSSFWorkbook workbook = new HSSFWorkbook();
                     DocumentSummaryInformation dsi = PropertySetFactory.CreateDocumentSummaryInformation();
@@ -1039,15 +1035,10 @@ JOIN  dbo.Varegrupper v3 ON v.VareGruppeNr = v3.VareGruppeNr AND v.VareKategoriN
                     // The stock file name carries only the date. A second export on the same day
                     // replaces the earlier file, because WriteAllLines overwrites it.
                     string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExportedFiles\\ProductStock_Data_" + DateTime.Now.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ".csv");
-                    // Delimiter separated lines
-                    List<string> columnHeaders = new List<string>();
-                    string[] headers = dtProductStock.Columns.Cast<DataColumn>().Select(column => column.ColumnName).ToArray();
-
                     // Each row is its column values joined with commas, with no quoting. The file
                     // holds only data lines and no header line.
                     var lines = dtProductStock.AsEnumerable().Select(row => string.Join(",", row.ItemArray)); // create delimited rows
-                    columnHeaders.AddRange(lines);
-                    File.WriteAllLines(path, columnHeaders);
+                    File.WriteAllLines(path, lines);
 
                 }
                 return true;
